@@ -36,7 +36,7 @@ public class Bullet : MonoBehaviour
 
 	private void Awake()
 	{
-
+		InitHitTime();
 	}
 
 	private void OnEnable()

@@ -25,9 +25,8 @@ public class CleanObstacleItem : MonoBehaviour {
         }
         else
         {
-            // Translate defaults to local space, so moveDir is applied along this object's own
-            // axes.
-            tr.Translate(moveDir * Time.deltaTime * speed);
+            // moveDir is already in world space.
+            tr.Translate(moveDir * Time.deltaTime * speed, Space.World);
         }
         
     }

@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class JobTests
 {
-	private static Vector3 Center(Component c)
+	public static Vector3 Center(Component c)
 	{
 		return c.GetComponent<Collider>().bounds.center;
 	}
@@ -36,5 +36,23 @@ public class JobTests
 		s.Press(Center(enemy));
 		Assert.Same(bullet, Assert.Single(Scene.Bullets()));
 		Assert.True(bullet.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TurnedCleanObstacleItemFliesAlongItsFacingAndRemovesObstacles()
+	{
+		Scene s = Scene.Build();
+		ObstacleComponent target = s.AddObstacle(new Vector3(10, 0, 20), 2);
+		ObstacleComponent other = s.AddObstacle(new Vector3(16, 0, 20), 1);
+		CleanObstacleItem item = Scene.AddTrigger<CleanObstacleItem>(new Vector3(0, 0, 20), 90);
+		Scene.Run(0.5f);
+		Assert.InRange(item.transform.position.x, 9.9f, 10.1f);
+		Assert.InRange(item.transform.position.z, 19.9f, 20.1f);
+		Scene.Run(0.3f);
+		Assert.False(target.CheckPlayerHurt());
+		Assert.False(other.gameObject.activeSelf);
+		Assert.Equal(1, s.level.targetProgress);
+		Scene.Run(0.3f);
+		Assert.False(item);
 	}
 }
