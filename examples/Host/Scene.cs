@@ -147,12 +147,19 @@ public class Scene
 		return new ScatteredRandomAngleArray { scatteredRangeArray = angles };
 	}
 
+	// An object on the layer named as its tag, with a box 2 units wide.
+	private static GameObject Body(string name, Vector3 position, string tag)
+	{
+		GameObject obj = Create(name, position);
+		obj.tag = tag;
+		obj.layer = LayerMask.NameToLayer(tag);
+		Box(obj, new Vector3(2, 2, 2), false);
+		return obj;
+	}
+
 	public T AddEnemy<T>(Vector3 position, int hp) where T : EnemyBase, new()
 	{
-		GameObject obj = Create(typeof(T).Name, position);
-		obj.tag = "Enemy";
-		obj.layer = LayerMask.NameToLayer("Enemy");
-		Box(obj, new Vector3(2, 2, 2), false);
+		GameObject obj = Body(typeof(T).Name, position, "Enemy");
 		T enemy = obj.AddComponent<T>();
 		enemy.hp = hp;
 		obj.SetActive(true);
@@ -161,10 +168,7 @@ public class Scene
 
 	public ObstacleComponent AddObstacle(Vector3 position, int id)
 	{
-		GameObject obj = Create("Obstacle" + id, position);
-		obj.tag = "Obstacle";
-		obj.layer = LayerMask.NameToLayer("Obstacle");
-		Box(obj, new Vector3(2, 2, 2), false);
+		GameObject obj = Body("Obstacle" + id, position, "Obstacle");
 		ObstacleComponent obstacle = obj.AddComponent<ObstacleComponent>();
 		obstacle.obstacleID = id;
 		obj.SetActive(true);
