@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -38,7 +40,12 @@ public class JobTests
 		s.bulletManager.SetBulletPrefab(1, 1);
 		Enemy enemy = s.AddEnemy<Enemy>(new Vector3(4, 0, 30), 2);
 
+		TextWriter console = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
 		s.Press(Center(enemy));
+		Console.SetOut(console);
+		Assert.Contains("sound: bullet", output.ToString());
 		Assert.Equal(1, s.player.animator.GetInteger("ShootDir"));
 		Assert.True(s.tips.clickMark.gameObject.activeSelf);
 		Bullet bullet = Assert.Single(Scene.Bullets());
