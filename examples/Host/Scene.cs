@@ -186,6 +186,12 @@ public class Scene
 		return component;
 	}
 
+	// The middle of c's collider, where a press aims at it.
+	public static Vector3 Center(Component c)
+	{
+		return c.GetComponent<Collider>().bounds.center;
+	}
+
 	// Where world shows on the screen, for pressing it.
 	public Vector3 ScreenPoint(Vector3 world)
 	{

@@ -12,11 +12,6 @@ using Xunit;
 /// </summary>
 public class JobTests
 {
-	public static Vector3 Center(Component c)
-	{
-		return c.GetComponent<Collider>().bounds.center;
-	}
-
 	[Fact]
 	public void EquippingAGunLoadsItsPrefabAndClearsTheOldBullets()
 	{
@@ -43,7 +38,7 @@ public class JobTests
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();
 		Console.SetOut(output);
-		s.Press(Center(enemy));
+		s.Press(Scene.Center(enemy));
 		Console.SetOut(console);
 		Assert.Contains("sound: bullet", output.ToString());
 		Assert.Equal(1, s.player.animator.GetInteger("ShootDir"));
@@ -56,7 +51,7 @@ public class JobTests
 		Scene.Run(0.3f);
 		Assert.False(bullet.gameObject.activeSelf);
 
-		s.Press(Center(enemy));
+		s.Press(Scene.Center(enemy));
 		Assert.Same(bullet, Assert.Single(Scene.Bullets()));
 		Assert.True(bullet.gameObject.activeSelf);
 	}
@@ -85,7 +80,7 @@ public class JobTests
 		Scene s = Scene.Build();
 		s.bulletManager.SetBulletPrefab(2, 5);
 		Enemy[] row = { s.AddEnemy<Enemy>(new Vector3(0, 0, 20), 9), s.AddEnemy<Enemy>(new Vector3(0, 0, 40), 9) };
-		s.Press(Center(row[0]));
+		s.Press(Scene.Center(row[0]));
 		Assert.Equal(5, Scene.Bullets().Length);
 		Scene.Run(0.7f);
 		Assert.All(row, e => Assert.InRange(e.hp, 1, 8));
@@ -102,7 +97,7 @@ public class JobTests
 		Enemy next = s.AddEnemy<Enemy>(new Vector3(-6, 0, 40), 2);
 		Enemy farther = s.AddEnemy<Enemy>(new Vector3(-20, 0, 44), 2);
 		Enemy outOfRange = s.AddEnemy<Enemy>(new Vector3(0, 0, 65), 2);
-		s.Press(Center(first));
+		s.Press(Scene.Center(first));
 		Scene.Run(2);
 		Assert.Equal(new[] { 1, 1, 1, 2, 2 }, new[] { first, near, next, farther, outOfRange }.Select(e => e.hp));
 		Assert.Equal(3, Scene.Bullets().Length);
@@ -114,7 +109,7 @@ public class JobTests
 		Scene s = Scene.Build();
 		s.bulletManager.SetBulletPrefab(4, 1);
 		Enemy enemy = s.AddEnemy<Enemy>(new Vector3(0, 0, 50), 2);
-		s.Press(Center(enemy));
+		s.Press(Scene.Center(enemy));
 		Scene.Run(0.3f);
 		Assert.Equal(2, enemy.hp);
 		Scene.Run(0.4f);
@@ -129,7 +124,7 @@ public class JobTests
 		Enemy target = s.AddEnemy<Enemy>(new Vector3(0, 0, 30), 3);
 		Enemy inside = s.AddEnemy<Enemy>(new Vector3(6, 0, 32), 3);
 		Enemy outside = s.AddEnemy<Enemy>(new Vector3(0, 0, 45), 3);
-		s.Press(Center(target));
+		s.Press(Scene.Center(target));
 		Scene.Run(0.4f);
 		Assert.Equal(new[] { 2, 3, 3 }, new[] { target, inside, outside }.Select(e => e.hp));
 		Scene.Run(0.5f);
@@ -143,7 +138,7 @@ public class JobTests
 		s.bulletManager.SetBulletPrefab(1, 1);
 		s.skillManager.isLightEffect = true;
 		Enemy enemy = s.AddEnemy<Enemy>(new Vector3(0, 0, 30), 3);
-		s.Press(Center(enemy));
+		s.Press(Scene.Center(enemy));
 		GameObject effect = GameObject.Find("BulletEffect(Clone)");
 		Assert.NotNull(effect);
 		Assert.Empty(Scene.Bullets());

@@ -44,15 +44,15 @@ public class RuleTests
 	{
 		Scene s = Scene.Build();
 		s.bulletManager.SetBulletPrefab(1, 1);
-		s.Press(JobTests.Center(s.AddEnemy<Enemy>(new Vector3(25, 0, 30), 1)));
-		s.Press(JobTests.Center(s.AddEnemy<Enemy>(new Vector3(0, 0, -4), 1)));
+		s.Press(Scene.Center(s.AddEnemy<Enemy>(new Vector3(25, 0, 30), 1)));
+		s.Press(Scene.Center(s.AddEnemy<Enemy>(new Vector3(0, 0, -4), 1)));
 		s.Press(new Vector3(4, 0, -5));
 		Assert.Empty(Scene.Bullets());
 
 		Enemy far = s.AddEnemy<Enemy>(new Vector3(0, 0, 100), 1);
 		CarrotBoss boss = s.AddEnemy<CarrotBoss>(new Vector3(6, 0, 100), 1);
-		s.Press(JobTests.Center(far));
-		s.Press(JobTests.Center(boss));
+		s.Press(Scene.Center(far));
+		s.Press(Scene.Center(boss));
 		Scene.Run(1.5f);
 		Assert.Equal(1, far.hp);
 		Assert.Equal(0, boss.hp);
