@@ -295,6 +295,8 @@ public class BulletManager : MonoBehaviour
 			{
 				scatteredModel.bulletList[i].PlayHitEffect();
 			}
+			// The group is done, so its pooled bullets are not found in it when they are reused.
+			scatteredBulletList.Remove(scatteredModel);
 		}
 	}
 

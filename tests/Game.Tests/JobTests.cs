@@ -88,6 +88,24 @@ public class JobTests
 	}
 
 	[Fact]
+	public void EachSpreadEndsOnlyItsOwnBulletsWhenThePoolReusesThem()
+	{
+		Scene s = Scene.Build();
+		s.bulletManager.SetBulletPrefab(2, 3);
+		s.Press(new Vector3(0, 0, 40));
+		s.Press(new Vector3(0, 0, 40));
+		Scene.Run(3);
+		s.bulletManager.SetBulletPrefab(2, 5);
+		s.Press(new Vector3(0, 0, 40));
+		Bullet[] first = Scene.Bullets().Where(b => b.gameObject.activeSelf).ToArray();
+		Scene.Run(0.3f);
+		s.Press(new Vector3(0, 0, 40));
+		Scene.Run(0.35f);
+		Assert.All(first, b => Assert.True(b.isEffectHit));
+		Assert.Equal(5, Scene.Bullets().Count(b => b.gameObject.activeSelf && !b.isEffectHit));
+	}
+
+	[Fact]
 	public void LightningChainJumpsToTheNearestEnemyInRangeUntilCountIsSpent()
 	{
 		Scene s = Scene.Build();
