@@ -97,7 +97,7 @@ public class Bullet : MonoBehaviour
 
 		if (shootType == GunShootType.曲线追踪)
 		{
-			curveBullet.Initalize(transform.position, transform.position + direct * maxDistance, speed);
+			curveBullet.Initialize(transform.position, transform.position + direct * maxDistance, speed);
 		}
 	}
 
@@ -119,7 +119,7 @@ public class Bullet : MonoBehaviour
 
 		if (shootType == GunShootType.曲线追踪)
 		{
-			curveBullet.Initalize(transform.position, targetPos, speed);
+			curveBullet.Initialize(transform.position, targetPos, speed);
 		}
 	}
 
@@ -189,7 +189,7 @@ public class Bullet : MonoBehaviour
 		Vector3 pos = Vector3.zero;
 		if (shootType == GunShootType.曲线追踪)
 		{
-			pos = curveBullet.UpateBulletTarget(targetPos, Time.deltaTime);
+			pos = curveBullet.UpdateBulletTarget(targetPos, Time.deltaTime);
 		}
 		else
 		{

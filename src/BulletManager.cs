@@ -405,8 +405,8 @@ public class BulletManager : MonoBehaviour
 		else
 		{
 			//判断高度
-			int heigth = GetComparisonHeight(a, b);
-			if (heigth == 0)
+			int height = GetComparisonHeight(a, b);
+			if (height == 0)
 			{
 				//高度相同在判断夹角
 				int forward = GetComparisonForward(a, b);
@@ -422,7 +422,7 @@ public class BulletManager : MonoBehaviour
 			}
 			else
 			{
-				return heigth;
+				return height;
 			}
 		}
 	}

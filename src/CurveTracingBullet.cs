@@ -21,7 +21,7 @@ public class CurveTracingBullet
 
     float lifeTime;
 
-    public void Initalize(Vector3 selfPos, Vector3 targetPos, float flySpeed)
+    public void Initialize(Vector3 selfPos, Vector3 targetPos, float flySpeed)
     {
         lifeTime = 0;
 
@@ -74,7 +74,7 @@ public class CurveTracingBullet
     /// Moves the path's end to the target's current position. This shares lifeTime with
     /// UpdateBulletDirection, so calling both in one frame advances time twice.
     /// </summary>
-    public Vector3 UpateBulletTarget(Vector3 targetPos, float dt)
+    public Vector3 UpdateBulletTarget(Vector3 targetPos, float dt)
     {
         lifeTime += dt;
         mPath.AdjustEndPoint(targetPos);
