@@ -333,8 +333,8 @@ public class BulletManager : MonoBehaviour
 		{
 			EnemyBase _enemy = enemyList[i].GetComponent<EnemyBase>();
 			float dis = Vector3.Distance(PlayerControl.Instance.trans.position, enemyList[i].transform.position);
-			bool isboss = _enemy is CarrotBoss ? true : dis < PlayerControl.Instance.equipProperty.attackDistance;
-			if (CanShootEnemy(_enemy) && _enemy.CanShoot() && isboss != false && !sender.CheckEnemyUsed(_enemy))
+			bool isInRange = _enemy is CarrotBoss || dis < PlayerControl.Instance.equipProperty.attackDistance;
+			if (CanShootEnemy(_enemy) && _enemy.CanShoot() && isInRange && !sender.CheckEnemyUsed(_enemy))
 			{
 				float disBulletEnemy = Vector3.Distance(sender.curBullet.transform.position, _enemy.transform.position);
 				if (enemy == null)
