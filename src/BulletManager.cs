@@ -154,13 +154,13 @@ public class BulletManager : MonoBehaviour
 				EnemyBase enemy = hit.collider.GetComponentInParent<EnemyBase>();
 				if (enemy != null && CanShootEnemy(enemy))
 				{
-					// n is the enemy's sideways offset from the player. Going beyond roadWidth on
-					// either side picks the left or right shoot animation.
-					float n = Vector3.Dot(PlayerControl.Instance.trans.right, enemy.transform.position - PlayerControl.Instance.trans.position);
+					// An enemy beyond roadWidth to either side of the player picks the left or right
+					// shoot animation.
+					float shift = Vector3.Dot(PlayerControl.Instance.trans.right, enemy.transform.position - PlayerControl.Instance.trans.position);
 					int dir = 0;
-					if (n <= -GroundManager.instance.curGround.roadWidth)
+					if (shift <= -GroundManager.instance.curGround.roadWidth)
 						dir = -1;
-					else if (n >= GroundManager.instance.curGround.roadWidth)
+					else if (shift >= GroundManager.instance.curGround.roadWidth)
 						dir = 1;
 					GameEventDispatcher.dispatcherEvent(PlayerControl.Instance, new AnimatorEvent(AnimatorEventType.Shoot, dir));
 					// -1 gives the boss unlimited range.
@@ -193,13 +193,13 @@ public class BulletManager : MonoBehaviour
 					{
 						// Signed angle, negative when the point is to the player's left. Beyond
 						// ±10 degrees the side animation is chosen.
-						float d = Vector3.Angle(PlayerControl.Instance.trans.forward, direction);
-						bool f = Vector3.Dot(PlayerControl.Instance.trans.right, touchPoint - shootPoint.position) < 0;
-						d *= f ? -1 : 1;
+						float angle = Vector3.Angle(PlayerControl.Instance.trans.forward, direction);
+						bool isLeft = Vector3.Dot(PlayerControl.Instance.trans.right, touchPoint - shootPoint.position) < 0;
+						angle *= isLeft ? -1 : 1;
 						int dir = 0;
-						if (d <= -10)
+						if (angle <= -10)
 							dir = -1;
-						else if (d >= 10)
+						else if (angle >= 10)
 							dir = 1;
 						GameEventDispatcher.dispatcherEvent(PlayerControl.Instance, new AnimatorEvent(AnimatorEventType.Shoot, dir));
 						// Range is cut at the ground hit so the bullet ends where the player
@@ -219,16 +219,16 @@ public class BulletManager : MonoBehaviour
 				direction = (touchPoint - shootPoint.position).normalized;
 				if (CheckDirectionWithPlayer(direction))
 				{
-					float d = Vector3.Angle(PlayerControl.Instance.trans.forward, direction);
-					bool f = Vector3.Dot(PlayerControl.Instance.trans.right, touchPoint - shootPoint.position) < 0;
-					if (f)
+					float angle = Vector3.Angle(PlayerControl.Instance.trans.forward, direction);
+					bool isLeft = Vector3.Dot(PlayerControl.Instance.trans.right, touchPoint - shootPoint.position) < 0;
+					if (isLeft)
 					{
-						d *= -1;
+						angle *= -1;
 					}
 					int dir = 0;
-					if (d <= -10)
+					if (angle <= -10)
 						dir = -1;
-					else if (d >= 10)
+					else if (angle >= 10)
 						dir = 1;
 					GameEventDispatcher.dispatcherEvent(PlayerControl.Instance, new AnimatorEvent(AnimatorEventType.Shoot, dir));
 					distance = PlayerControl.Instance.equipProperty.attackDistance;
