@@ -51,8 +51,7 @@ public class SkillRabbitManager : MonoBehaviour
 
     bool CheckRabbitCanUse()
     {
-        int i = 0;
-        for (; i < BulletManager.instance.enemyList.Count; i++)
+        for (int i = 0; i < BulletManager.instance.enemyList.Count; i++)
         {
             EnemyBase enemy = BulletManager.instance.enemyList[i].GetComponent<EnemyBase>();
             // A CarrotBoss qualifies only while CheckRest is true. Every other enemy passes this
@@ -82,8 +81,7 @@ public class SkillRabbitManager : MonoBehaviour
         // Obstacle tag.
         Collider[] cols = Physics.OverlapSphere(PlayerControl.Instance.trans.position, distance, 1 << LayerMask.NameToLayer("Obstacle"));
 
-        i = 0;
-        for (; i < cols.Length; i++)
+        for (int i = 0; i < cols.Length; i++)
         {
             ObstacleComponent obstacle = cols[i].GetComponentInParent<ObstacleComponent>();
             // Obstacles only need to be in front of the player, with a dot product above 0, not
@@ -116,7 +114,7 @@ public class SkillRabbitManager : MonoBehaviour
 
         // Type 0 uses rabbitEffect. Any other type uses bulletEffect.
         GameObject rabbitResource = type == 0 ? SkillManager.Instance.rabbitEffect : SkillManager.Instance.bulletEffect;
-        GameObject rabbit = Instantiate(rabbitResource) as GameObject;
+        GameObject rabbit = Instantiate(rabbitResource);
         rabbit.transform.position = start[index].position;
         rabbit.transform.rotation = start[index].rotation;
 
